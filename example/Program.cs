@@ -169,7 +169,7 @@ public class Scene
         return false;
     }
 
-    static string State(Animator animator)
+    public static string State(Animator animator)
     {
         return animator.GetCurrentAnimatorStateInfo(0).name;
     }

@@ -44,10 +44,7 @@ public class Object
         {
             if (!(component is Transform))
             {
-                Component clone = component.Clone();
-                copy.components.Add(clone);
-                Engine.components.Add(clone);
-                parts[component] = clone;
+                parts[component] = copy.Attach(component.Clone());
             }
         }
 
@@ -120,7 +117,11 @@ public class GameObject : Object
 
     public T AddComponent<T>() where T : Component, new()
     {
-        T component = new T();
+        return Attach(new T());
+    }
+
+    internal T Attach<T>(T component) where T : Component
+    {
         component.gameObject = this;
         components.Add(component);
         Engine.components.Add(component);
@@ -165,7 +166,7 @@ public class Component : Object
         get { return gameObject.transform; }
     }
 
-    internal Component Clone()
+    internal virtual Component Clone()
     {
         return (Component)MemberwiseClone();
     }
@@ -245,8 +246,6 @@ public class Animator : Component
 
     public void SetInteger(string name, int value)
     {
-        // Copied on write, so that an instantiated copy keeps its own parameters.
-        integers = new Dictionary<string, int>(integers);
         integers[name] = value;
     }
 
@@ -264,6 +263,16 @@ public class Animator : Component
     internal void Advance(float step)
     {
         time += step * speed;
+    }
+
+    /// <summary>
+    /// An instantiated copy keeps its own parameters.
+    /// </summary>
+    internal override Component Clone()
+    {
+        Animator copy = (Animator)base.Clone();
+        copy.integers = new Dictionary<string, int>(integers);
+        return copy;
     }
 }
 

@@ -31,11 +31,6 @@ public class GameTests
         Engine.Step();
     }
 
-    static string State(Animator animator)
-    {
-        return animator.GetCurrentAnimatorStateInfo(0).name;
-    }
-
     static void AssertFace(Scene scene, int shown)
     {
         for (int i = 0; i < 5; i++)
@@ -85,7 +80,7 @@ public class GameTests
         AudioSource music = scene.logsControl.audioSource;
         scene.Command("tap 0");
         Run(44);
-        Assert.Equal("Delete", State(first.LogAnim));
+        Assert.Equal("Delete", Scene.State(first.LogAnim));
         Assert.Equal(120, first.transform.localPosition.y, 0.5);
         Assert.True(first.gameObject.activeInHierarchy);
         Run(3);
@@ -113,7 +108,7 @@ public class GameTests
         Log front = scene.logsControl.logs[0];
         Tap(scene, 3);
         Assert.True(scene.inputControl.ErrorBGM.isPlaying);
-        Assert.Equal("Error", State(front.LogAnim));
+        Assert.Equal("Error", Scene.State(front.LogAnim));
         Assert.Same(front, scene.logsControl.logs[0]);
         Assert.False(scene.logsControl.audioSource.isPlaying);
         Assert.Equal(0.95f / 9 * 60, scene.logsControl.audioTimer, 0.001);
@@ -130,8 +125,8 @@ public class GameTests
         for (int i = 0; i < 3; i++)
         {
             Tap(scene, taps[i]);
-            Assert.Equal("Tap", State(model.ButtonAnims[taps[i]]));
-            Assert.Equal(shakes[i], State(model.ShakeAnims[0]));
+            Assert.Equal("Tap", Scene.State(model.ButtonAnims[taps[i]]));
+            Assert.Equal(shakes[i], Scene.State(model.ShakeAnims[0]));
             Assert.Equal(taps[i], model.modelPosAnim.GetInteger("State"));
         }
     }
@@ -152,7 +147,7 @@ public class GameTests
         Tap(scene, 4);
         Run(25);
         Assert.True(scene.buttons[4].activeInHierarchy);
-        Assert.Equal("Idle", State(scene.modelPosControl.ButtonAnims[4]));
+        Assert.Equal("Idle", Scene.State(scene.modelPosControl.ButtonAnims[4]));
 
         Tap(scene, 4);
         Run(15);
@@ -189,8 +184,8 @@ public class GameTests
         }
 
         Assert.Empty(logs.logs);
-        Assert.Equal("Victory", State(scene.inputControl.CameraAnim));
-        Assert.Equal("Victory", State(scene.modelPosControl.armsAnim));
+        Assert.Equal("Victory", Scene.State(scene.inputControl.CameraAnim));
+        Assert.Equal("Victory", Scene.State(scene.modelPosControl.armsAnim));
         AssertFace(scene, 4);
         Assert.False(logs.timer.IsCounting());
         Run(3000);
@@ -198,12 +193,12 @@ public class GameTests
 
         // A tap with no card left only plays its button.
         Tap(scene, 2);
-        Assert.Equal("Tap", State(scene.modelPosControl.ButtonAnims[2]));
+        Assert.Equal("Tap", Scene.State(scene.modelPosControl.ButtonAnims[2]));
 
         scene.Command("reset");
         Engine.Step();
-        Assert.Equal("Idle", State(scene.inputControl.CameraAnim));
-        Assert.Equal("Arms", State(scene.modelPosControl.armsAnim));
+        Assert.Equal("Idle", Scene.State(scene.inputControl.CameraAnim));
+        Assert.Equal("Arms", Scene.State(scene.modelPosControl.armsAnim));
         AssertFace(scene, 0);
         Assert.Contains("timer 00:00.00", scene.Print());
         Assert.False(logs.audioSource.isPlaying);
