@@ -139,6 +139,7 @@ public class InputControl : MonoBehaviour
         logsControl.logsData.logindex = 0;
         logsControl.timer.clock = 0;
         logsControl.audioTimer = 0;
+        logsControl.logsPercent = -1;
         logsControl.audioSource.Stop();
         logsControl.timer.Text_minute.text = "00";
         logsControl.timer.Text_second.text = "00";

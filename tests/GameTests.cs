@@ -205,6 +205,12 @@ public class GameTests
         Assert.Equal(0, logs.audioSource.time);
         Assert.Equal(lines.Length, logs.logs.Count);
         Assert.Equal(lines[0], logs.logs[0].logType + "$" + logs.logs[0].text.text);
+
+        // A wrong first tap of the new round resumes the music from its start, not its end.
+        Tap(scene, 2);
+        Tap(scene, 0);
+        Assert.True(logs.audioSource.isPlaying);
+        Assert.Equal(0.02f, logs.audioSource.time, 0.03);
     }
 
     [Fact]
