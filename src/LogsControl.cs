@@ -87,7 +87,7 @@ public class LogsControl : MonoBehaviour
 
             // Progress is capped at 95% of the clip until victory; with 20 logs and 19 left this
             // gives 0.95*2/20 = 0.095.
-            logsPercent = 0.95f * ((float)(logsData.data.Count - logs.Count + 1) / (float)logsData.data.Count);
+            logsPercent = 0.95f * ((float)(logsData.data.Count - logs.Count + 1) / logsData.data.Count);
 
             // Exact values 0.25, 0.5 and 0.75 match no band and keep the current face.
             if (logsPercent < 0.25)
