@@ -94,7 +94,7 @@ public class GameTests
         Assert.Equal(0.95f / 9 * 60, music.time, 0.03);
         Tap(scene, 1);
         Assert.True(music.isPlaying);
-        Assert.Equal(0.95f / 9 * 60 + 0.02f, music.time, 0.03);
+        Assert.Equal(0.95f / 9 * 60 + Engine.step, music.time, 0.03);
         AssertFace(scene, 0);
         Tap(scene, 4);
         AssertFace(scene, 1);
@@ -210,7 +210,7 @@ public class GameTests
         Tap(scene, 2);
         Tap(scene, 0);
         Assert.True(logs.audioSource.isPlaying);
-        Assert.Equal(0.02f, logs.audioSource.time, 0.03);
+        Assert.Equal(Engine.step, logs.audioSource.time, 0.03);
     }
 
     [Fact]
@@ -232,7 +232,7 @@ public class GameTests
         scene.Command("bgm on");
         Engine.Step();
         Assert.True(startbgm.isPlaying);
-        Assert.Equal(0.02f, startbgm.time, 0.001);
+        Assert.Equal(Engine.step, startbgm.time, 0.001);
         Assert.Equal(2, scene.modelPosControl.modelPosAnim.GetInteger("State"));
         Assert.False(scene.faceConrtol.faces[4].activeSelf);
         Assert.Single(scene.faceConrtol.faces, face => face.activeSelf);
